@@ -1,0 +1,8 @@
+namespace Lycoris.Pipeline.Exception;
+
+public class ContentException : System.Exception
+{
+    public ContentException(string message) : base(message)
+    {
+    }
+}
