@@ -1,0 +1,5 @@
+namespace Lycoris.Pipeline.Template;
+
+public class GameObjectTemplate : CreatorTemplate
+{
+}
