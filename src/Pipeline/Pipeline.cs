@@ -166,7 +166,7 @@ public class Pipeline : IInitializationEngineHook
 
         pipeline = candidatePipelines[0];
 
-        Logger.Debug("Using pipeline \"{{}\"", pipeline.GetType());
+        Logger.Debug("Using pipeline \"{}\"", pipeline.GetType());
 
         foreach (var c in pipeline.GetType().Assembly.FindAllInheriting<IContentLoader>())
         {
