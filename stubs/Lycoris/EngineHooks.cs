@@ -25,9 +25,9 @@ public class EngineHooks : IEngineHooks
 
         foreach (var (type, attribute) in registrars)
         {
-            var method = type.GetMethod(attribute!.MethodName, Flags);
+            MethodInfo? method = null;
             for (var t = type; method == null; t = t.BaseType!)
-                method = t.GetMethod(attribute.MethodName, Flags);
+                method = t.GetMethod(attribute!.MethodName, Flags);
             method.Invoke(method.IsStatic ? null : Constructors.Construct(type), [engineHooks]);
         }
 
