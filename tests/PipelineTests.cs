@@ -54,6 +54,10 @@ public class PipelineTests
         Assert.Equal(["Play", "Quit"], templates.Select(t => result.Attributes[t]["Text"]).Order());
         Assert.Equal(Path.Join(directory, "Scenes", "MainMenu"),
             Path.GetDirectoryName(PipelineScene.TemplateRefs[templates[0]]));
+
+        var backup = Path.Join(directory, "Game.json.tmp");
+        Pipeline.SafeSave(backup, p => File.WriteAllText(p, "saved"), false);
+        Assert.Equal("saved", File.ReadAllText(backup));
     }
 
     [Fact]

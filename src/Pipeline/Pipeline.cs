@@ -65,8 +65,7 @@ public class Pipeline : IInitializationEngineHook
 
     public static void SafeSave(string path, Action<string> saveFunc, bool async = true)
     {
-        var tempPath = path;
-        if (!tempPath.EndsWith(".tmp")) tempPath += ".tmp";
+        var tempPath = path + ".tmp";
 
         // We have to execute the save, then move the file after the save action is complete
         // This allows us to perform I/O bound operations concurrently
