@@ -8,6 +8,6 @@ public interface ITypeTransformer
 public interface ITypeTransformer<in T, out TR> : ITypeTransformer
     where TR : T
 {
-    new TR Transform(T value);
+    TR Transform(T value);
     object ITypeTransformer.Transform(object value) => Transform((T) value);
 }
